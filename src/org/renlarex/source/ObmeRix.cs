@@ -353,9 +353,9 @@ namespace org.renlarex.source
                     this.spatial.Navigation.FieldShapeIndex = threeMRAGlobals.ShapeIndexField_SuppData;
                     this.spatial.Navigation.FieldStateName = threeMRAGlobals.StateNameField;
                     this.spatial.Navigation.FieldStateValue = threeMRAGlobals.StateAbbrField;
-                    this.spatial.Navigation.StatePath = threeMRAGlobals.SuppStateData;
-                    this.spatial.Navigation.CountyPath = threeMRAGlobals.SuppCountyData;
-                    this.spatial.Navigation.HucPath = threeMRAGlobals.SuppHucData;
+                    this.spatial.Navigation.StatePath = _suppData + Path.DirectorySeparatorChar + threeMRAGlobals.SuppStateData;
+                    this.spatial.Navigation.CountyPath = _suppData + Path.DirectorySeparatorChar + threeMRAGlobals.SuppCountyData;
+                    this.spatial.Navigation.HucPath = _suppData + Path.DirectorySeparatorChar + threeMRAGlobals.SuppHucData;
                     
                 }
                 this.spatial.Navigation.Show();
@@ -541,8 +541,8 @@ namespace org.renlarex.source
                     this.EndUseCase.addNextListener(this.determineAndLoadNextForm);
                     // The MapWindow project is marked modified and saved only when the end form is
                     // first built; showing it again later does not save again.
-                    this.spatial.MyMapWinInstance.Project.Modified = true;
-                    this.spatial.MyMapWinInstance.Project.Save(this.spatial.MyMapWinInstance.Project.FileName);
+                    this.MyMapWinInstance.Project.Modified = true;
+                    this.MyMapWinInstance.Project.Save(this.MyMapWinInstance.Project.FileName);
                 }
                 this.EndUseCase.Show();
             }
@@ -686,7 +686,8 @@ namespace org.renlarex.source
                 }
                 else
                 {
-                    this.myLogger.LogError("Use Case", "No project selected.");
+                    if (this.myLogger != null)
+                        this.myLogger.LogError("Use Case", "No project selected.");
                     this.showEndUseCaseForm();
                 }
             }
