@@ -1,5 +1,5 @@
-// Stand-in for MapWindow GIS's plug-in interface (MapWindow.Interfaces): the plug-in contract
-// and the menus, project, view and layers the host hands to a plug-in.
+// Stand-in for MapWindow GIS's plug-in interface: the plug-in contract and the menus,
+// project, view and layers the host hands to a plug-in.
 using System;
 using System.Linq;
 using System.Windows.Forms;

@@ -63,7 +63,7 @@ namespace org.renlarex.utility
         {
             this.execute("DELETE FROM NonSpatial WHERE Project = @p0 AND UseCase = @p1", project, useCase);
             foreach (DataRow row in inputs.Rows)
-                if (row.RowState != DataRowState.Deleted)
+                if (row.RowState != DataRowState.Deleted && !string.IsNullOrEmpty(row["Name"] as string))
                     this.execute("INSERT INTO NonSpatial (Project, UseCase, Name, Value) VALUES (@p0, @p1, @p2, @p3)",
                         project, useCase, row["Name"], row["Value"]);
         }

@@ -7,8 +7,7 @@ using org.renlarex.source.spatial.forms;
 namespace org.renlarex.source.spatial
 {
     /// <summary>
-    /// What the spatial steps of the Source use case share: the map, its events, the
-    /// project folder and the Navigation, Source and Facility forms.
+    /// What the spatial steps share: the map, its events, the project folder and forms.
     /// </summary>
     public class ObmeRixSpatial
     {

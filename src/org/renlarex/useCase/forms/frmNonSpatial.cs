@@ -23,6 +23,7 @@ namespace org.renlarex.useCase.forms
             this.addNextListener((s, e) =>
             {
                 this.grid.EndEdit();
+                this.BindingContext[this.m_table].EndCurrentEdit();
                 db.saveNonSpatial(project, useCase, this.m_table);
             });
         }

@@ -10,7 +10,6 @@ namespace org.renlarex.utility.mapwindow
         public string Name { get; set; }
         public string Description { get; set; }
         public IMapWin MyMapWinInstance { get; set; }
-
         public string ProjectPath { get; set; }
 
         public virtual void Initialize(IMapWin MapWin, int ParentHandle) { }
