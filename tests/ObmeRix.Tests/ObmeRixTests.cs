@@ -89,6 +89,7 @@ namespace ObmeRix.Tests
         public void SourceMenuShowsEndWithoutProjectOrDatabaseAndNavigationWithThem()
         {
             this.clickSourceMenu();
+            click(this.shown<frmEndUseCase>(), "btnPrev");
             this.shown<frmEndUseCase>().Dispose();
             File.WriteAllText(this.folder + "Catalog.xml", this.text("Catalog.xml").Replace("<Database", "<X"));
             this.open(0);

@@ -650,7 +650,7 @@ namespace org.renlarex.source
                 this.NonSpatial.Hide();
                 this.showFacilityForm();
             }
-            else if (frmCaller is frmEndUseCase)
+            else if (frmCaller is frmEndUseCase && this.spatial != null)
             {
                 this.EndUseCase.Hide();
                 this.showNonSpatialForm();
