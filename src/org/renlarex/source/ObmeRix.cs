@@ -360,7 +360,7 @@ namespace org.renlarex.source
                 }
                 this.spatial.Navigation.Show();
             }
-            catch (ObjectDisposedException ode)
+            catch (ObjectDisposedException)
             {
                 this.spatial.Navigation = null;
                 this.showNavigationForm();
@@ -380,7 +380,7 @@ namespace org.renlarex.source
                 }
                 this.NonSpatial.Show();
             }
-            catch (ObjectDisposedException ode)
+            catch (ObjectDisposedException)
             {
                 this.NonSpatial = null;
                 this.showNonSpatialForm();
@@ -404,7 +404,7 @@ namespace org.renlarex.source
                 }
                 this.spatial.Facility.Show();
             }
-            catch (ObjectDisposedException ode)
+            catch (ObjectDisposedException)
             {
                 this.spatial.Facility = null;
                 this.showFacilityForm();
@@ -428,7 +428,7 @@ namespace org.renlarex.source
                 }
                 this.spatial.Source.Show();
             }
-            catch (ObjectDisposedException ode)
+            catch (ObjectDisposedException)
             {
                 this.spatial.Source = null;
                 this.showSourceForm();
@@ -517,7 +517,7 @@ namespace org.renlarex.source
                 this.DataDownload.btnSoilsEnable = false;
                 this.DataDownload.Show();
             }
-            catch (ObjectDisposedException ode)
+            catch (ObjectDisposedException)
             {
                 this.DataDownload = null;
                 this.showDataDownloadForm();
@@ -546,7 +546,7 @@ namespace org.renlarex.source
                 }
                 this.EndUseCase.Show();
             }
-            catch (ObjectDisposedException ode)
+            catch (ObjectDisposedException)
             {
                 this.EndUseCase = null;
                 this.showEndUseCaseForm();
@@ -575,7 +575,7 @@ namespace org.renlarex.source
                 }
                 ChemConc.Show();
             }
-            catch (ObjectDisposedException ode)
+            catch (ObjectDisposedException)
             {
                 ChemConc = null;
                 showChemConcForm();
