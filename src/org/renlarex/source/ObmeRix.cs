@@ -703,7 +703,6 @@ namespace org.renlarex.source
             }
             else if (frmCaller is frmSource)
             {
-                Utils u = new Utils(this.myLogger);
                 // The source layer is looked up by the menu name, so the layer the Source form
                 // draws into must carry that same name for this step to find any shapes.
                 MapWinGIS.Shapefile shp = this.myGeoUtility.GetShapefileFromLayer(SourceMenuName, true);
